@@ -1,0 +1,122 @@
+using System;
+using System.IO;
+using Telmeria.Sysatia.Sync.Library.Interface.PlatformSpecific;
+using MonoMac.Foundation;
+using MonoMac.ImageIO;
+using MonoMac.CoreGraphics;
+
+namespace Core.MacOSX
+{
+	public class MacThumbnailGenerator : IThumbnailGenrator
+	{
+		NSMutableSet _imgFormats = new NSMutableSet();
+	
+		public MacThumbnailGenerator()
+		{
+			// Liste des formats pris en charge par Apple
+			// https://developer.apple.com/library/prerelease/mac/documentation/GraphicsImaging/Reference/CGImageSource_Ref/Esoteric/Esoteric.html#//apple_ref/doc/constant_group/Image_Sources_Supported_in_OS_X_v10_4_and_Later
+
+			_imgFormats.Add((NSString)".jpeg");
+			_imgFormats.Add((NSString)".jpg");
+			_imgFormats.Add((NSString)".png");
+			_imgFormats.Add((NSString)".gif");
+		}
+
+		public bool IsImage(string absolutePath)
+		{
+			var index = absolutePath.LastIndexOf('.');
+			if (index < 0)
+				return false;
+			var ext = absolutePath.Substring(index).ToLower();
+
+			return _imgFormats.Contains(ext);
+		}
+
+		public void GenerateThumbnail(string absolutePath, Stream output, int width, int height)
+		{
+			if (width <= 0 || height <= 0)
+				return;
+
+			// Create an autorelease pool to hold the allocated Objective-C objects
+			using (var pool = new NSAutoreleasePool())
+        	{
+				// Allocate and initialize an NSURL object from the path of the disk image.
+
+				NSUrl url = NSUrl.FromFilename(absolutePath);
+
+				// Allocate and initialize a CGImageSource object using the CGImageSourceCreateFromURL function.
+
+				CGImageSource csrc = CGImageSource.FromUrl(url);
+				if (csrc != null)
+				{
+					// fetch the image from the source
+
+					CGImageOptions opts = new CGImageOptions();
+					opts.BestGuessTypeIdentifier = "public.jpeg";
+
+					CGImage image = csrc.CreateImage(0, opts);
+
+
+					int scale1 = image.Width / width;
+					int scale2 = image.Height / height;
+					int scale = Math.Min(scale1, scale2);
+
+					if (scale > 0)
+					{
+						int thumbw = (int)((image.Width / scale) * 1.5);
+						int thumbh = (int)((image.Height / scale) * 1.5);
+
+						// create bitmap context to draw into
+						byte[] bits = new byte[thumbw * thumbh * 4];
+						CGBitmapContext bsrc = new CGBitmapContext(bits, thumbw, thumbh, 8, 4 * thumbw, image.ColorSpace, CGImageAlphaInfo.PremultipliedLast);
+
+						// See https://developer.apple.com/library/mac/documentation/GraphicsImaging/Conceptual/drawingwithquartz2d/dq_context/dq_context.html#//apple_ref/doc/uid/TP30001066-CH203-SW3
+						// all drawing will happen into the bitmap context that we just created
+						bsrc.DrawImage(new System.Drawing.RectangleF(0f, 0f, (float) thumbw, (float) thumbh), image);
+						CGImage reduced = bsrc.ToImage();
+
+						int offsetX = (thumbw - width) / 2;
+						int offsetY = (thumbh - height) / 2;
+
+						System.Drawing.RectangleF cropRect = new System.Drawing.RectangleF(offsetX, offsetY, width, height);
+						CGImage cropped = reduced.WithImageInRect(cropRect);
+
+
+						CGImageDestinationOptions opts2 = new CGImageDestinationOptions();
+						opts2.LossyCompressionQuality = (float?)0.75f;
+						NSData data = new NSMutableData();
+						CGImageDestination dest = CGImageDestination.FromData(data, "public.jpeg", 0, opts2);
+
+
+						dest.AddImage(cropped, null);
+
+						dest.Close();
+
+						var fstream = data.AsStream();
+						byte[] buffer = new byte[1024];
+						int read =0;
+						fstream.Seek(0, 0);
+
+						do
+						{
+							read = fstream.Read(buffer, 0, 1024);
+							if (read > 0)
+								output.Write(buffer, 0, read);
+						} while (read > 0);
+					
+
+						dest.Dispose();
+						data.Dispose();
+						cropped.Dispose();
+						reduced.Dispose();
+						bsrc.Dispose();
+					}
+					image.Dispose();
+					csrc.Dispose();
+
+				}
+        	} // NSAutoReleasePool automatically frees all Objective-C objects
+
+		}
+	}
+}
