@@ -1,0 +1,6 @@
+namespace Telmeria.Sysatia.Interface
+{
+	public interface IAccountHandler
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Telmeria.Sysatia.Sync.Library.Interface.PlatformSpecific
+{
+	public interface ILink
+	{
+	}
+}

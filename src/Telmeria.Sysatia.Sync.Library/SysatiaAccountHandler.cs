@@ -1,0 +1,8 @@
+using Telmeria.Sysatia.Interface;
+
+namespace Telmeria.Sysatia.Backend
+{
+	public class SysatiaAccountHandler : IAccountHandler
+	{
+	}
+}
