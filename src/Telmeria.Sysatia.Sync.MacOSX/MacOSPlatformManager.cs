@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Core.MacOSX;
 using Telmeria.Sysatia.Interface;
@@ -29,7 +30,8 @@ namespace Telmeria.Sysatia.Sync.MacOSX
 		{
 			thumbnailGenerator = new Core.MacOSX.MacThumbnailGenerator();
 
-			EnumerateKind = typeof(Directory).GetMethod("EnumerateKind", BindingFlags.NonPublic | BindingFlags.Static);
+			EnumerateKind = typeof(Directory).GetMethod("EnumerateKind", BindingFlags.NonPublic | BindingFlags.Static)
+				?? typeof(MacOSPlatformManager).GetMethod("EnumerateEntries", BindingFlags.NonPublic | BindingFlags.Static);
 			var pars = EnumerateKind.GetParameters();
 			if (EnumerateKind.ReturnType != typeof(IEnumerable<string>) ||
 				 pars.Length != 4 || 
@@ -41,6 +43,13 @@ namespace Telmeria.Sysatia.Sync.MacOSX
 		}
 
 		MethodInfo EnumerateKind;
+
+		// Mono 6 has no Directory.EnumerateKind: the entries whose attributes share a flag with kind.
+		static IEnumerable<string> EnumerateEntries(string path, string searchPattern, SearchOption searchOption, FileAttributes kind)
+		{
+			return Directory.EnumerateFileSystemEntries(path, searchPattern, searchOption).Where(entry => (File.GetAttributes(entry) & kind) != 0);
+		}
+
 		#region PlatformManager impletation
 
 		public override IFSWatcher MakeFSWatcher()
