@@ -96,16 +96,23 @@ namespace Telmeria.Sysatia.Sync.MacOSX.Tests
 		}
 
 		[Fact]
-		public void ThumbnailIsJpegOfTheSizeAsked()
+		public void ThumbnailIsJpegOfTheSizeAskedFromRgbAndPaletteImages()
 		{
-			var output = new MemoryStream();
-			_platform.ThumbnailGenerator.GenerateThumbnail(MakePng(300, 200), output, 64, 48);
+			var gif = Path.Combine(_folder, "palette.gif");
+			using (var bitmap = new Bitmap(300, 200))
+				bitmap.Save(gif, ImageFormat.Gif);
 
-			output.Position = 0;
-			using (var thumbnail = new Bitmap(output))
+			foreach (var image in new[] { MakePng(300, 200), gif })
 			{
-				Assert.Equal(ImageFormat.Jpeg.Guid, thumbnail.RawFormat.Guid);
-				Assert.Equal(new Size(64, 48), thumbnail.Size);
+				var output = new MemoryStream();
+				_platform.ThumbnailGenerator.GenerateThumbnail(image, output, 64, 48);
+
+				output.Position = 0;
+				using (var thumbnail = new Bitmap(output))
+				{
+					Assert.Equal(ImageFormat.Jpeg.Guid, thumbnail.RawFormat.Guid);
+					Assert.Equal(new Size(64, 48), thumbnail.Size);
+				}
 			}
 		}
 

@@ -68,7 +68,7 @@ namespace Core.MacOSX
 
 						// create bitmap context to draw into
 						byte[] bits = new byte[thumbw * thumbh * 4];
-						CGBitmapContext bsrc = new CGBitmapContext(bits, thumbw, thumbh, 8, 4 * thumbw, image.ColorSpace, CGImageAlphaInfo.PremultipliedLast);
+						CGBitmapContext bsrc = new CGBitmapContext(bits, thumbw, thumbh, 8, 4 * thumbw, CGColorSpace.CreateDeviceRGB(), CGImageAlphaInfo.PremultipliedLast);
 
 						// See https://developer.apple.com/library/mac/documentation/GraphicsImaging/Conceptual/drawingwithquartz2d/dq_context/dq_context.html#//apple_ref/doc/uid/TP30001066-CH203-SW3
 						// all drawing will happen into the bitmap context that we just created

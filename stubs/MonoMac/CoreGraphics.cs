@@ -1,6 +1,7 @@
 // Stand-in for MonoMac.CoreGraphics (MonoMac runs only on macOS): images and drawing over System.Drawing.
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 
 namespace MonoMac.CoreGraphics
 {
@@ -9,8 +10,20 @@ namespace MonoMac.CoreGraphics
 		PremultipliedLast = 1,
 	}
 
+	// Quartz draws into a bitmap context of four components only in an RGB colour space, not in a grey or indexed one.
 	public class CGColorSpace
 	{
+		internal readonly bool IsRgb;
+
+		internal CGColorSpace(bool isRgb)
+		{
+			IsRgb = isRgb;
+		}
+
+		public static CGColorSpace CreateDeviceRGB()
+		{
+			return new CGColorSpace(true);
+		}
 	}
 
 	public class CGImage : IDisposable
@@ -26,7 +39,7 @@ namespace MonoMac.CoreGraphics
 
 		public int Height { get { return Bitmap.Height; } }
 
-		public CGColorSpace ColorSpace { get { return new CGColorSpace(); } }
+		public CGColorSpace ColorSpace { get { return new CGColorSpace((Bitmap.PixelFormat & PixelFormat.Indexed) == 0); } }
 
 		public CGImage WithImageInRect(RectangleF rect)
 		{
@@ -45,6 +58,8 @@ namespace MonoMac.CoreGraphics
 
 		public CGBitmapContext(byte[] data, int width, int height, int bitsPerComponent, int bytesPerRow, CGColorSpace colorSpace, CGImageAlphaInfo bitmapInfo)
 		{
+			if (!colorSpace.IsRgb)
+				throw new ArgumentException("No bitmap context of four components in a grey or indexed colour space");
 			_bitmap = new Bitmap(width, height);
 		}
 
