@@ -72,7 +72,7 @@ namespace Core.MacOSX
 
 						// See https://developer.apple.com/library/mac/documentation/GraphicsImaging/Conceptual/drawingwithquartz2d/dq_context/dq_context.html#//apple_ref/doc/uid/TP30001066-CH203-SW3
 						// all drawing will happen into the bitmap context that we just created
-						bsrc.DrawImage(new System.Drawing.RectangleF(0f, 0f, (float) thumbw, (float) thumbh), image);
+						bsrc.DrawImage(new System.Drawing.RectangleF(0f, 0f, thumbw, thumbh), image);
 						CGImage reduced = bsrc.ToImage();
 
 						int offsetX = (thumbw - width) / 2;
@@ -83,7 +83,7 @@ namespace Core.MacOSX
 
 
 						CGImageDestinationOptions opts2 = new CGImageDestinationOptions();
-						opts2.LossyCompressionQuality = (float?)0.75f;
+						opts2.LossyCompressionQuality = 0.75f;
 						NSData data = new NSMutableData();
 						CGImageDestination dest = CGImageDestination.FromData(data, "public.jpeg", 0, opts2);
 
