@@ -95,11 +95,11 @@ namespace Core.MacOSX
 						var fstream = data.AsStream();
 						byte[] buffer = new byte[1024];
 						int read =0;
-						fstream.Seek(0, 0);
+						fstream.Seek(0, SeekOrigin.Begin);
 
 						do
 						{
-							read = fstream.Read(buffer, 0, 1024);
+							read = fstream.Read(buffer, 0, buffer.Length);
 							if (read > 0)
 								output.Write(buffer, 0, read);
 						} while (read > 0);
