@@ -57,9 +57,9 @@ namespace Core.MacOSX
 					CGImage image = csrc.CreateImage(0, opts);
 
 
-					int scale1 = image.Width / width;
-					int scale2 = image.Height / height;
-					int scale = Math.Min(scale1, scale2);
+					int widthScale = image.Width / width;
+					int heightScale = image.Height / height;
+					int scale = Math.Min(widthScale, heightScale);
 
 					if (scale > 0)
 					{
@@ -68,12 +68,12 @@ namespace Core.MacOSX
 
 						// create bitmap context to draw into
 						byte[] bits = new byte[thumbw * thumbh * 4];
-						CGBitmapContext bsrc = new CGBitmapContext(bits, thumbw, thumbh, 8, 4 * thumbw, CGColorSpace.CreateDeviceRGB(), CGImageAlphaInfo.PremultipliedLast);
+						CGBitmapContext bitmapContext = new CGBitmapContext(bits, thumbw, thumbh, 8, 4 * thumbw, CGColorSpace.CreateDeviceRGB(), CGImageAlphaInfo.PremultipliedLast);
 
 						// See https://developer.apple.com/library/mac/documentation/GraphicsImaging/Conceptual/drawingwithquartz2d/dq_context/dq_context.html#//apple_ref/doc/uid/TP30001066-CH203-SW3
 						// all drawing will happen into the bitmap context that we just created
-						bsrc.DrawImage(new System.Drawing.RectangleF(0f, 0f, thumbw, thumbh), image);
-						CGImage reduced = bsrc.ToImage();
+						bitmapContext.DrawImage(new System.Drawing.RectangleF(0f, 0f, thumbw, thumbh), image);
+						CGImage reduced = bitmapContext.ToImage();
 
 						int offsetX = (thumbw - width) / 2;
 						int offsetY = (thumbh - height) / 2;
@@ -82,10 +82,10 @@ namespace Core.MacOSX
 						CGImage cropped = reduced.WithImageInRect(cropRect);
 
 
-						CGImageDestinationOptions opts2 = new CGImageDestinationOptions();
-						opts2.LossyCompressionQuality = 0.75f;
+						CGImageDestinationOptions destOpts = new CGImageDestinationOptions();
+						destOpts.LossyCompressionQuality = 0.75f;
 						NSData data = new NSMutableData();
-						CGImageDestination dest = CGImageDestination.FromData(data, "public.jpeg", 0, opts2);
+						CGImageDestination dest = CGImageDestination.FromData(data, "public.jpeg", 0, destOpts);
 
 
 						dest.AddImage(cropped, null);
@@ -109,7 +109,7 @@ namespace Core.MacOSX
 						data.Dispose();
 						cropped.Dispose();
 						reduced.Dispose();
-						bsrc.Dispose();
+						bitmapContext.Dispose();
 					}
 					image.Dispose();
 					csrc.Dispose();
