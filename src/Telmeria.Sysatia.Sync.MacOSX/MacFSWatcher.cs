@@ -90,11 +90,9 @@ namespace Telmeria.Sysatia.Sync.FileSystem
 			if (Changed == null)
 				return;
 
-			int length = e.Events.Length;
-			for (int i = 0; i < length; i++)
+			for (int i = 0; i < e.Events.Length; i++)
 			{
-				var currentEvent = e.Events[i];
-				var path = currentEvent.Path;
+				var path = e.Events[i].Path;
 
 				if (!path.StartsWith(_realPath))
 				{
