@@ -24,7 +24,7 @@ namespace Telmeria.Sysatia.Sync.FileSystem
 			_mappedPath = null;
 		}
 
-		public event EventHandler<Telmeria.Sysatia.Sync.Library.Interface.PlatformSpecific.FileSystemChangedEventArgs> Changed;
+		public event EventHandler<FileSystemChangedEventArgs> Changed;
 
 		~MacFSWatcher()
 		{
@@ -100,7 +100,7 @@ namespace Telmeria.Sysatia.Sync.FileSystem
 				}
 
 				path = System.IO.Path.Combine(_mappedPath, path.Substring(_realPath.Length).Trim(new[] { '/' }));
-				Changed(this, new Telmeria.Sysatia.Sync.Library.Interface.PlatformSpecific.FileSystemChangedEventArgs(path));
+				Changed(this, new FileSystemChangedEventArgs(path));
 			}
 		}
 		#endregion

@@ -28,7 +28,7 @@ namespace Telmeria.Sysatia.Sync.MacOSX
 		MacOSPlatformManager()
 			: base()
 		{
-			thumbnailGenerator = new Core.MacOSX.MacThumbnailGenerator();
+			thumbnailGenerator = new MacThumbnailGenerator();
 
 			EnumerateKind = typeof(Directory).GetMethod("EnumerateKind", BindingFlags.NonPublic | BindingFlags.Static)
 				?? typeof(MacOSPlatformManager).GetMethod("EnumerateEntries", BindingFlags.NonPublic | BindingFlags.Static);
@@ -57,7 +57,7 @@ namespace Telmeria.Sysatia.Sync.MacOSX
 			return new MacFSWatcher();
 		}
 
-		public override Telmeria.Sysatia.Interface.IAccountHandler MakeBackend()
+		public override IAccountHandler MakeBackend()
 		{
 			return new SysatiaAccountHandler();
 		}
